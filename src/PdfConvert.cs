@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using PdfSharp.Pdf;
+using PdfSharp.Drawing;
+
+namespace EldaTec
+{
+    public class PdfConvert
+    {
+
+        public void TiffToPdf(string source, string destinaton)
+        {
+            PdfDocument document = new PdfDocument();
+            document.Pages.Add(new PdfPage());
+            XGraphics xgraphics = XGraphics.FromPdfPage(document.Pages[0]);
+            XImage ximage = XImage.FromFile(source);
+            xgraphics.DrawImage(ximage, 0, 0);
+            document.Save(destinaton);
+            document.Close();
+        }
+
+
+        public void TiffsToPdf(List<string> sources, string destinaton)
+        {
+            PdfDocument document = new PdfDocument();
+            int i = 0;
+            foreach (string source in sources)
+            {
+                document.Pages.Add(new PdfPage());
+                XGraphics xgraphics = XGraphics.FromPdfPage(document.Pages[i]);
+                XImage ximage = XImage.FromFile(source);
+                xgraphics.DrawImage(ximage, 0, 0);
+                i++;
+                ximage.Dispose();
+                xgraphics.Dispose();
+            }
+
+            document.Save(destinaton);
+            document.Close();
+            document.Dispose();
+        }
+    }
+}

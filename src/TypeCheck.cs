@@ -1,0 +1,130 @@
+using System;
+using System.Text;
+using System.Data.Odbc;
+using MinovioExport;
+
+namespace EldaTec
+{
+    class TypeCheck
+    {
+        public static int mServiceId;
+        public static int mDocTypeId;
+
+        public static string DocType(string mDocType)
+        {
+            string strRet = "OK";
+            switch (mDocType)
+            {
+                case "BOL":
+                    mServiceId = 100;
+                    mDocTypeId = 1;
+                    break;
+                case "POD":
+                    mServiceId = 30;
+                    mDocTypeId = 2;
+                    break;
+                default:
+                    strRet = "We are sorry... Your request cannot be processed. Wrong document type. ";
+                    break;
+            }
+            return strRet;
+        }
+
+        public static string ImgType(string mImgType)
+        {
+            string strRet = "We are sorry... Your request cannot be processed. Wrong image type. ";
+            if (mImgType == "tif" || mImgType == "pdf")
+            {
+                strRet = "OK";
+            }
+            return strRet;
+        }
+
+        public static string OutType(string mType, out int iType)
+        {
+            string strRet = "OK";
+            iType = 0;
+            try
+            {
+                iType = Convert.ToInt32(mType);
+                if (iType != 0 && iType != 2 && iType != 3 && iType != 1)
+                {
+                    strRet = "Output Data Type is not correct.";
+                }
+            }
+            catch (Exception e)
+            {
+                strRet = e.Message;
+            }
+
+            return strRet;
+
+        }
+
+        public static string CheckUserPswd(string mName, string mPswd, out string mCompanyId)
+        {
+            string mResult = "OK";
+            string strConn = "Driver={SQL Server};Server=203.0.113.10;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=YOUR_PASSWORD;"; 
+            OdbcConnection connection = null;
+            OdbcCommand cmd = null;
+            mCompanyId = "";
+
+            try
+            {
+                connection = new OdbcConnection(strConn);
+                connection.Open();
+                string strTxt = TypeCheck.GetSql(mName, mPswd);
+                cmd = new OdbcCommand(strTxt, connection);
+                int i = cmd.ExecuteNonQuery();
+                OdbcDataReader drOutcome = cmd.ExecuteReader();
+                if (!drOutcome.HasRows)
+                {
+                    mResult = "We are sorry... Your request cannot be processed. Wrong password or account name. ";
+                }
+                else
+                {
+                    while (drOutcome.Read())
+                    {
+                        string strg_user_id = drOutcome["g_user_id"].ToString();
+                        mCompanyId = drOutcome["company_id"].ToString();
+                        string strprofile_id = drOutcome["profile_id"].ToString();
+                    }
+                }
+
+                drOutcome.Close();
+                cmd.Dispose();
+                cmd = null;
+            }
+            catch (Exception e)
+            {
+                mResult = e.Message;
+            }
+            finally
+            {
+                if (connection != null) { connection.Close(); }
+                if (cmd != null) { cmd.Dispose(); }
+            }
+            return mResult;
+        }
+
+        public static string GetSql(string mName, string mPswd)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("Select g_user_id, company_id, profile_id from UserObject where u_logon_name ='");
+            sb.Append(SqlText(mName));
+            sb.Append("' AND u_user_security_password='");
+            sb.Append(SqlText(mPswd));
+            sb.Append("'");
+            string strTxt = sb.ToString();
+            return strTxt;
+        }
+
+        // escapes a value for use inside a quoted SQL string literal
+        internal static string SqlText(object value)
+        {
+            if (value == null)
+                return null;
+            return value.ToString().Replace("'", "''");
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Data;
+using System.Data.Odbc;
+
+
+namespace EldaTec
+{
+	class Utilities
+	{
+		public static string SqlEscape(string value)
+		{
+			if (value == null) return value;
+			return value.Replace("'", "''");
+		}
+
+		public static void WriteLogsInDb(string mName, string mProgram)
+		{
+			OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=10.10.10.28;Database=aspnetdb;UID=sa;PWD=<password>;");
+			OdbcCommand cmd = new OdbcCommand("INSERT INTO user_activity " +
+				" (u_login_name, program, date_time)" +
+				" Values(?, ?, ?)", conn);
+
+			OdbcParameter parLocName = cmd.Parameters.Add("@u_login_name", OdbcType.NVarChar, 50);
+			OdbcParameter parProgram = cmd.Parameters.Add("@program", OdbcType.NVarChar, 50);
+			OdbcParameter parop_dt_tim = cmd.Parameters.Add("@date_time", OdbcType.DateTime);
+			parop_dt_tim.Value = DateTime.Now;
+
+			OdbcTransaction trans = null;
+
+			try
+			{
+				conn.Open();
+				trans = conn.BeginTransaction();
+				cmd.Transaction = trans;
+
+				parLocName.Value = mName;
+				parProgram.Value = mProgram;
+
+				cmd.ExecuteNonQuery();
+				trans.Commit();
+			}
+			catch (OdbcException)
+			{
+				try { if (trans != null) trans.Rollback(); }
+				catch { }
+			}
+			finally
+			{
+				cmd.Dispose();
+				conn.Close();
+			}
+		}
+
+		public static void WriteLogsInDb(string mName, string mProgram, string mCompanyId)
+		{
+			OdbcConnection conn = null;
+			OdbcCommand cmd = null;
+			try
+			{
+				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				conn = new OdbcConnection(connString);
+				conn.Open();
+
+				string strSql = "{call spcl_WebStatsRaw_Insert(?, ?, ?)}";
+				cmd = new OdbcCommand(strSql, conn);
+				cmd.Parameters.AddWithValue("@name", mName ?? "");
+				cmd.Parameters.AddWithValue("@program", mProgram ?? "");
+				cmd.Parameters.AddWithValue("@company_id", mCompanyId ?? "");
+				cmd.ExecuteNonQuery();
+				cmd.Dispose();
+				cmd = null;
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				if (conn != null) conn.Close();
+				if (cmd != null) cmd.Dispose();
+			}
+		}
+
+		public static string GetCompanyId(string mName, out string companyId)
+		{
+			string result = "OK";
+			companyId = "";
+			try
+			{
+				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				string strSql = "SELECT company_id FROM userobject where u_logon_name = '" + SqlEscape(mName) + "'";
+				string TableName = "userobject";
+				MinovioExport.Export temp = new MinovioExport.Export();
+				DataTable eManData = null;
+				result = temp.GetDataTable(connString, strSql, TableName, ref eManData);
+				if (result == "OK" && eManData != null)
+				{
+					if (eManData.Rows == null || eManData.Rows.Count == 0) result = "Cannot find company id.";
+					else companyId = eManData.Rows[0]["company_id"].ToString();
+				}
+				else if (eManData == null) result = "Cannot find company id.";
+			}
+			catch (Exception e)
+			{
+				result = e.Message;
+			}
+
+			return result;
+		}
+	}
+}
