@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
 
 namespace EldaTec
 {
