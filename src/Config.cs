@@ -40,7 +40,7 @@ namespace EldaTec
 			ExeConfigurationFileMap configMap = new ExeConfigurationFileMap();
 
 			assembly = System.Reflection.Assembly.GetCallingAssembly();
-			dir = new Uri(System.IO.Path.GetDirectoryName(assembly.CodeBase));
+			dir = new Uri(System.IO.Path.GetDirectoryName(assembly.Location));
 			configMap.ExeConfigFilename = System.IO.Path.Combine(dir.LocalPath, assembly.GetName().Name + ".dll.config");
 			return ConfigurationManager.OpenMappedExeConfiguration(configMap, ConfigurationUserLevel.None);
 		}

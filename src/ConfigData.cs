@@ -12,6 +12,12 @@ namespace EldaTec
 		public static string strImgPath = null;
 		public static string strUrlPath = null;
 
+		// the settings are loaded before the first connection string is read
+		static ConfigData()
+		{
+			GetConfigData();
+		}
+
 		public static string GetConfigData()
 		{
 			string result = "OK";

@@ -51,7 +51,7 @@ namespace EldaTec
 
 			try
 			{
-				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				string connString = ConfigData.strConnDdb;
 				string spName = "spcl_getUserCustCodes null,null,null,'" + Utilities.SqlEscape(mName) + "'";
 				string TableName = "Customers";
 				MinovioExport.Export temp = new MinovioExport.Export();

@@ -38,7 +38,7 @@ namespace EldaTec
 			string result = "OK";
 			try
 			{
-				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				string connString = ConfigData.strConnDdb;
 				string spName = "spcl_GetInvoice '" + Utilities.SqlEscape(mProBillNumber) + "', '" + Utilities.SqlEscape(mCompanyCod) + "'";
 				MinovioExport.ExportMutipleData export = new MinovioExport.ExportMutipleData();
 

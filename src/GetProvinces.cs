@@ -56,7 +56,7 @@ namespace EldaTec
 
             try
             {
-                string strConn = "Driver={SQL Server};Server=203.0.113.10;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=YOUR_PASSWORD;";
+                string strConn = ConfigData.strConnDdb;
 
                 string strTxt = "SELECT [Long_Name],[prov_code] FROM [ProvincesStates]order by country";
                 string strTableName = "Provinces";

@@ -207,7 +207,7 @@ namespace EldaTec
 
             try
             {
-                string strConn = "Driver={SQL Server};Server=203.0.113.10;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=YOUR_PASSWORD;";
+                string strConn = ConfigData.strConnDdb;
                 string strTxt;
                 string strTableName = "ReportInvoice";
                 if (this.mSearchType == "Advanced")

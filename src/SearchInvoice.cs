@@ -199,7 +199,7 @@ namespace EldaTec
 
 			try
 			{
-				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				string connString = ConfigData.strConnDdb;
 				string spName;
 				string TableName = "SearchInvoice";
 

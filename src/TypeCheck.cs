@@ -64,7 +64,7 @@ namespace EldaTec
         public static string CheckUserPswd(string mName, string mPswd, out string mCompanyId)
         {
             string mResult = "OK";
-            string strConn = "Driver={SQL Server};Server=203.0.113.10;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=YOUR_PASSWORD;"; 
+            string strConn = ConfigData.strConnDdb; 
             OdbcConnection connection = null;
             OdbcCommand cmd = null;
             mCompanyId = "";

@@ -32,7 +32,7 @@ namespace EldaTec
 
             try
             {
-                string strConn = "Driver={SQL Server};Server=203.0.113.10;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=YOUR_PASSWORD;";
+                string strConn = ConfigData.strConnDdb;
                 string strTxt = TypeCheck.GetSql(this.mName, this.mPswd);
                 string strTableName = "UserInfo";
                 Export export = new Export();

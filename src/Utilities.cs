@@ -57,7 +57,7 @@ namespace EldaTec
 			OdbcCommand cmd = null;
 			try
 			{
-				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				string connString = ConfigData.strConnDdb;
 				conn = new OdbcConnection(connString);
 				conn.Open();
 
@@ -86,7 +86,7 @@ namespace EldaTec
 			companyId = "";
 			try
 			{
-				string connString = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
+				string connString = ConfigData.strConnDdb;
 				string strSql = "SELECT company_id FROM userobject where u_logon_name = '" + SqlEscape(mName) + "'";
 				string TableName = "userobject";
 				MinovioExport.Export temp = new MinovioExport.Export();

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace EldaTec.Tests
+{
+	// reads the library's XML replies
+	static class Reply
+	{
+		// the rows named table of an OK reply
+		public static List<XElement> Rows(string reply, string table)
+		{
+			XDocument doc = XDocument.Parse(reply);
+			Assert.True(Result(doc) == "OK", reply);
+			return doc.Descendants(table).ToList();
+		}
+
+		// the column's values of an OK reply's rows named table
+		public static List<string> Values(string reply, string table, string column)
+		{
+			return Rows(reply, table).Select(r => r.Element(column).Value).ToList();
+		}
+
+		// the message of an ERROR reply
+		public static string Error(string reply)
+		{
+			XDocument doc = XDocument.Parse(reply);
+			Assert.True(Result(doc) == "ERROR", reply);
+			return doc.Descendants("data").Single().Value;
+		}
+
+		static string Result(XDocument doc)
+		{
+			return doc.Descendants("result").Single().Value;
+		}
+	}
+}
