@@ -149,3 +149,79 @@ CREATE FUNCTION spcl_WebStatsRaw_Insert(p_name text, p_program text, p_company_i
 RETURNS void LANGUAGE sql AS $$
 	INSERT INTO web_stats_raw (u_logon_name, program, company_id) VALUES (p_name, p_program, p_company_id)
 $$;
+
+-- A pro bill's shipment with its history, a row for each event.
+CREATE FUNCTION spcl_GetTnT(p_pro_bill text, p_company_code text) RETURNS SETOF tnt_detail LANGUAGE sql STABLE AS $$
+	SELECT * FROM tnt_detail WHERE pro_bill = p_pro_bill AND company_code = p_company_code ORDER BY event_time
+$$;
+
+-- A pro bill's invoices with their charges, a row for each charge.
+CREATE FUNCTION spcl_GetInvoice(p_pro_bill text, p_company_code text) RETURNS SETOF invoice_detail LANGUAGE sql STABLE AS $$
+	SELECT * FROM invoice_detail WHERE pro_bill = p_pro_bill AND company_code = p_company_code ORDER BY invoice_no, line_no
+$$;
+
+-- Shipments of the user's customers (p_customers). Quick: the pro bills of p_numbers.
+-- Advanced: the shipper, consignee or bill-to ('Y' in p_ship, p_cons, p_bill) is one of the
+-- customers, shipped from p_begin to p_end (yyyyMMdd), from / to a province when given, status
+-- All, On Transit or Delivered. Sorted by up to three columns named, ASC unless p_asc_desc is
+-- DESC, then by pro bill. p_rows is not used.
+CREATE FUNCTION spcl_SearchTNT(p_user text, p_search_type text, p_search_by text, p_customers text, p_numbers text,
+	p_ship text, p_cons text, p_bill text, p_begin text, p_end text, p_from_prov text, p_to_prov text,
+	p_status text, p_sort1 text, p_sort2 text, p_sort3 text, p_asc_desc text, p_rows int)
+RETURNS SETOF shipment LANGUAGE sql STABLE AS $$
+	WITH c AS (SELECT user_customers(p_user, p_customers) AS code),
+	found AS (
+		SELECT s, ARRAY[to_jsonb(s) ->> p_sort1, to_jsonb(s) ->> p_sort2, to_jsonb(s) ->> p_sort3, s.pro_bill] AS sort_key
+		FROM shipment s
+		WHERE (coalesce(p_ship, 'Y') = 'Y' AND s.shipper_code IN (SELECT code FROM c)
+				OR coalesce(p_cons, 'Y') = 'Y' AND s.consignee_code IN (SELECT code FROM c)
+				OR coalesce(p_bill, 'Y') = 'Y' AND s.billto_code IN (SELECT code FROM c))
+			AND CASE p_search_type
+				WHEN 'Quick' THEN p_search_by = 'ProBill' AND s.pro_bill = ANY (list_values(p_numbers))
+				WHEN 'Advanced' THEN s.ship_date BETWEEN to_date(p_begin, 'YYYYMMDD') AND to_date(p_end, 'YYYYMMDD')
+					AND s.from_prov = coalesce(p_from_prov, s.from_prov)
+					AND s.to_prov = coalesce(p_to_prov, s.to_prov)
+					AND p_status IN ('All', s.status)
+			END)
+	SELECT (s).* FROM found
+	ORDER BY CASE WHEN upper(p_asc_desc) = 'DESC' THEN NULL ELSE sort_key END,
+		CASE WHEN upper(p_asc_desc) = 'DESC' THEN sort_key END DESC
+$$;
+
+-- Invoices billed to the user's customers (p_customers). Quick: p_search_by Stmnt or Invoice
+-- numbers in p_numbers. Advanced: the Shipment, Statement or Due date (p_date_type) from
+-- p_begin to p_end (yyyyMMdd), All or Open (a balance left). The sort arguments and p_rows are
+-- not used.
+CREATE FUNCTION spcl_SearchInvoice(p_user text, p_search_type text, p_search_by text, p_customers text, p_numbers text,
+	p_date_type text, p_begin text, p_end text, p_status text,
+	p_sort1 text, p_sort2 text, p_sort3 text, p_asc_desc text, p_rows int)
+RETURNS SETOF invoice_summary LANGUAGE sql STABLE AS $$
+	SELECT * FROM invoice_summary
+	WHERE billto_code IN (SELECT user_customers(p_user, p_customers))
+		AND CASE p_search_type
+			WHEN 'Quick' THEN CASE p_search_by WHEN 'Stmnt' THEN statement_no WHEN 'Invoice' THEN invoice_no END
+				= ANY (list_values(p_numbers))
+			WHEN 'Advanced' THEN CASE p_date_type WHEN 'Shipment' THEN ship_date WHEN 'Statement' THEN statement_date
+					WHEN 'Due' THEN due_date END BETWEEN to_date(p_begin, 'YYYYMMDD') AND to_date(p_end, 'YYYYMMDD')
+				AND (p_status = 'All' OR balance <> 0)
+		END
+	ORDER BY invoice_no
+$$;
+
+-- Statements of the user's customers (p_customers), a row for each with its totals. Quick: the
+-- Statement numbers in p_numbers. Advanced: the Statement date from p_begin to p_end (yyyyMMdd),
+-- All or Open (a balance left). The sort arguments are not used.
+CREATE FUNCTION spcl_SearchInvReport_2(p_user text, p_search_type text, p_search_by text, p_customers text, p_numbers text,
+	p_date_type text, p_begin text, p_end text, p_status text,
+	p_sort1 text, p_sort2 text, p_sort3 text, p_asc_desc text)
+RETURNS SETOF statement_report LANGUAGE sql STABLE AS $$
+	SELECT * FROM statement_report
+	WHERE billto_code IN (SELECT user_customers(p_user, p_customers))
+		AND CASE p_search_type
+			WHEN 'Quick' THEN p_search_by = 'Statement' AND statement_no = ANY (list_values(p_numbers))
+			WHEN 'Advanced' THEN p_date_type = 'Statement'
+				AND statement_date BETWEEN to_date(p_begin, 'YYYYMMDD') AND to_date(p_end, 'YYYYMMDD')
+				AND (p_status = 'All' OR balance <> 0)
+		END
+	ORDER BY statement_no, billto_code
+$$;

@@ -336,6 +336,7 @@ namespace EldaTec
 					value = "bnpro#";
 				}
 
+				mNumbListAs400.Clear();
 				for (int i = 0; i < mNumbList.Count; i++)
 				{
 					cmd = new OdbcCommand(strSql + "?", conn);
@@ -349,7 +350,6 @@ namespace EldaTec
 					}
 					else
 					{
-						mNumbListAs400.Clear();
 						DataTable dtData = new DataTable();
 						dtData.Load(reader);
 						dtData.TableName = "ProBillData";
