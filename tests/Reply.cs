@@ -22,6 +22,14 @@ namespace EldaTec.Tests
 			return Rows(reply, table).Select(r => r.Element(column).Value).ToList();
 		}
 
+		// the data of an OK reply
+		public static string Data(string reply)
+		{
+			XDocument doc = XDocument.Parse(reply);
+			Assert.True(Result(doc) == "OK", reply);
+			return doc.Descendants("data").Single().Value;
+		}
+
 		// the message of an ERROR reply
 		public static string Error(string reply)
 		{
