@@ -1,6 +1,4 @@
-using System;
 using System.Data;
-using System.Data.Odbc;
 using System.Linq;
 
 namespace MinovioExport
@@ -12,36 +10,16 @@ namespace MinovioExport
 	{
 		public string GetDataSet(string conn, string sql, ref DataSet ds)
 		{
-			string result = "OK";
-			try
-			{
-				DataSet dataSet = new DataSet();
-				using (OdbcDataAdapter adapter = new OdbcDataAdapter(sql, conn))
-				{
-					adapter.Fill(dataSet);
-				}
-				ds = dataSet;
-			}
-			catch (Exception e)
-			{
-				result = e.Message;
-			}
+			DataSet dataSet = new DataSet();
+			string result = Export.Fill(conn, sql, adapter => adapter.Fill(dataSet));
+			if (result == "OK") ds = dataSet;
 			return result;
 		}
 
 		public string ExportTo(DataSet ds, int iType, ref string output)
 		{
-			string result = "OK";
-			try
-			{
-				if (ds.Tables.Cast<DataTable>().Any(t => t.Rows.Count > 0))
-					output = Export.WriteXml(iType, ds.WriteXmlSchema, ds.WriteXml);
-			}
-			catch (Exception e)
-			{
-				result = e.Message;
-			}
-			return result;
+			bool hasRows = ds.Tables.Cast<DataTable>().Any(t => t.Rows.Count > 0);
+			return Export.WriteXml(hasRows, iType, ds.WriteXmlSchema, ds.WriteXml, ref output);
 		}
 	}
 }

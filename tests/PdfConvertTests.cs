@@ -12,7 +12,7 @@ namespace EldaTec.Tests
 {
 	public class PdfConvertTests
 	{
-		// a one-page TIFF of the given size in a new temporary folder
+		// a one-page white TIFF of the given size in the tests' temporary folder
 		internal static string MakeTiff(string name, int width = 40, int height = 30)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "eldatec-tests");
@@ -34,9 +34,10 @@ namespace EldaTec.Tests
 		[Fact]
 		public void TiffToPdfWritesOnePage()
 		{
-			string pdf = Path.ChangeExtension(MakeTiff("one.tif"), ".pdf");
+			string tif = MakeTiff("one.tif");
+			string pdf = Path.ChangeExtension(tif, ".pdf");
 			File.Delete(pdf);
-			new PdfConvert().TiffToPdf(MakeTiff("one.tif"), pdf);
+			new PdfConvert().TiffToPdf(tif, pdf);
 			Assert.Equal(1, PageCount(pdf));
 		}
 
