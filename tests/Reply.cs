@@ -11,9 +11,7 @@ namespace EldaTec.Tests
 		// the rows named table of an OK reply
 		public static List<XElement> Rows(string reply, string table)
 		{
-			XDocument doc = XDocument.Parse(reply);
-			Assert.True(Result(doc) == "OK", reply);
-			return doc.Descendants(table).ToList();
+			return Parse(reply, "OK").Descendants(table).ToList();
 		}
 
 		// the column's values of an OK reply's rows named table
@@ -25,22 +23,21 @@ namespace EldaTec.Tests
 		// the data of an OK reply
 		public static string Data(string reply)
 		{
-			XDocument doc = XDocument.Parse(reply);
-			Assert.True(Result(doc) == "OK", reply);
-			return doc.Descendants("data").Single().Value;
+			return Parse(reply, "OK").Descendants("data").Single().Value;
 		}
 
 		// the message of an ERROR reply
 		public static string Error(string reply)
 		{
-			XDocument doc = XDocument.Parse(reply);
-			Assert.True(Result(doc) == "ERROR", reply);
-			return doc.Descendants("data").Single().Value;
+			return Parse(reply, "ERROR").Descendants("data").Single().Value;
 		}
 
-		static string Result(XDocument doc)
+		// the reply, after checking that its result is the one expected
+		static XDocument Parse(string reply, string result)
 		{
-			return doc.Descendants("result").Single().Value;
+			XDocument doc = XDocument.Parse(reply);
+			Assert.True(doc.Descendants("result").Single().Value == result, reply);
+			return doc;
 		}
 	}
 }
