@@ -9,8 +9,8 @@ namespace EldaTec
 	/// </summary>
 	public class Comm
 	{
-		public const string strConnDdb = "Driver={SQL Server};Server=10.10.10.28;Database=CLARKELINKWEB1_COMMERCE;UID=sa;PWD=<password>;";
-		public const string strConnDdb_log = "Driver={SQL Server};Server=10.10.10.28;Database=aspnetdb;UID=sa;PWD=<password>;";
+		public static readonly string strConnDdb = ConfigData.strConnDdb;
+		public static readonly string strConnDdb_log = ConfigData.strConnDdbLog;
 
 		/// <summary>
 		/// These two values are the only ones written into the result element, so clients can check

@@ -14,7 +14,7 @@ namespace EldaTec
 			}
 			catch (Exception e)
 			{
-				result = e.Message;
+				throw new Exception("Setting " + name + ": " + e.Message);
 			}
 			return result;
 		}
@@ -28,7 +28,7 @@ namespace EldaTec
 			}
 			catch (Exception e)
 			{
-				result = e.Message;
+				throw new Exception("Setting " + name + ": " + e.Message);
 			}
 			return result;
 		}

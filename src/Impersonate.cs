@@ -19,7 +19,7 @@ namespace EldaTec
 	internal class Impersonate
 	{
 		const string userName = "<username>";
-		const string password = "<password>";
+		static readonly string password = ConfigData.strImpersonateKey;
 		const string domainName = "EXAMPLEDOMAIN";
 
 		// Obtains user token
@@ -37,8 +37,8 @@ namespace EldaTec
 			SECURITY_IMPERSONATION_LEVEL, ref IntPtr DuplicateTokenHandle);
 
 		/// <summary>
-		/// Stays null until a logon succeeds, and also stays null when LogonUser or DuplicateToken
-		/// fails, because ImpersonateUser then returns null.
+		/// Stays null until a logon succeeds; when LogonUser or DuplicateToken fails, Logon throws
+		/// with the error code.
 		/// </summary>
 		WindowsImpersonationContext newUser = null;
 
@@ -100,13 +100,12 @@ namespace EldaTec
 				strErrMsg = null;
 
 				int ret;
-				// A failed logon returns null instead of throwing, so Logon completes without
-				// impersonating.
+				// A failed logon throws, so Logon fails instead of going on under the old identity.
 				if(returnValue == false)
 				{
 					ret = Marshal.GetLastWin32Error();
 					strErrMsg = "LogonUser() failed with error code: " + ret + "\r\n";
-					return null;
+					throw new Exception(strErrMsg);
 				}
 
 				strErrMsg = strErrMsg + "Before impersonation: " + WindowsIdentity.GetCurrent().Name + "\r\n";
@@ -120,9 +119,10 @@ namespace EldaTec
 				{
 					ret = Marshal.GetLastWin32Error();
 					CloseHandle(tokenHandle);
+					tokenHandle = IntPtr.Zero;
 					strErrMsg = strErrMsg + "DuplicateToken() failed with error code: " + ret + "\r\n";
 
-					return null;
+					throw new Exception(strErrMsg);
 				}
 
 				// The token that is passed to the following constructor must 

@@ -10,7 +10,7 @@ namespace EldaTec
         WindowsImpersonationContext impersonatedUser = null;
 
         const string userName = "ImgAdmin";
-        const string pass = "YOUR_PASSWORD";
+        static readonly string pass = ConfigData.strNetFolderKey;
         const string domainName = null;
         const int LOGON32_PROVIDER_DEFAULT = 0;
         const int LOGON32_LOGON_INTERACTIVE = 2;
@@ -21,6 +21,9 @@ namespace EldaTec
             String lpszDomain, String lpszPassword,
             int dwLogonType, int dwLogonProvider,
             ref IntPtr phToken);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
+        public extern static bool CloseHandle(IntPtr handle);
 
         public void Logon()
         {
@@ -41,6 +44,12 @@ namespace EldaTec
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                // the identity keeps its own copy of the token
+                CloseHandle(tokenHandle);
+                tokenHandle = IntPtr.Zero;
             }
 
         }

@@ -10,7 +10,7 @@ namespace EldaTec
 {
 	public class SearchTnt : SearchData
 	{
-		public const string strDB2 = "Driver={iSeries Access ODBC DRIVER};System=10.10.10.202;DSN=AS400;UID=<user>;PWD=<password>;Protocol=TCPIP";
+		public static readonly string strDB2 = ConfigData.strConnDb2;
 		private const string PRO_BILL = "ProBill";
 		private const string PO = "PO";
 		private const string BOL = "BOL";

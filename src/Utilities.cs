@@ -15,7 +15,7 @@ namespace EldaTec
 
 		public static void WriteLogsInDb(string mName, string mProgram)
 		{
-			OdbcConnection conn = new OdbcConnection("Driver={SQL Server};Server=10.10.10.28;Database=aspnetdb;UID=sa;PWD=<password>;");
+			OdbcConnection conn = new OdbcConnection(Comm.strConnDdb_log);
 			OdbcCommand cmd = new OdbcCommand("INSERT INTO user_activity " +
 				" (u_login_name, program, date_time)" +
 				" Values(?, ?, ?)", conn);

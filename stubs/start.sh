@@ -21,7 +21,7 @@ su postgres -c "$PG/pg_ctl status -D $DATA" >/dev/null ||
 	su postgres -c "$PG/pg_ctl start -w -D $DATA -l $DATA/log -o '-p 5433 -k /tmp'" >/dev/null
 
 # the roles that the connection strings log on as: edname of src/App.config, and the UID of
-# SearchTnt.strDB2 as it is written
+# its connection string AS400 as it is written
 $PSQL -d postgres -c 'DROP DATABASE IF EXISTS commerce WITH (FORCE)' \
 	-c 'DROP ROLE IF EXISTS webuser' -c 'DROP ROLE IF EXISTS "<user>"' \
 	-c 'CREATE ROLE webuser LOGIN' -c 'CREATE ROLE "<user>" LOGIN' \
