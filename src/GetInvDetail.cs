@@ -56,6 +56,7 @@ namespace EldaTec
 						result = Comm.GetErrResult(result);
 					}
 				}
+				else result = Comm.GetErrResult(result == "OK" ? "No Data." : result);
 			}
 			catch (Exception e)
 			{

@@ -67,6 +67,8 @@ namespace EldaTec
                         strRet = Comm.GetErrResult(strRet);
                     }
                 }
+                else
+                    strRet = Comm.GetErrResult(strRet == "OK" ? "No Data." : strRet);
             }
             catch (Exception e)
             {
