@@ -36,6 +36,8 @@ namespace EldaTec
             }
             catch (Exception e)
             {
+                //remove what a failed creation wrote, so that the next request creates it anew
+                File.Delete(mDestPathAndName);
                 strRet = e.Message;
                 return strRet;
             }
@@ -241,58 +243,68 @@ namespace EldaTec
             //Save the pages
             Image firstPage = null;
             Image pages = null;
-            for (int i = 0; i < sources.Count; i++)
+            try
             {
-
-                if (!System.IO.File.Exists(sources[i]))
+                for (int i = 0; i < sources.Count; i++)
                 {
-                    throw new Exception("Document image file does not exist.");
-                }
 
-                try
-                {
-                    pages = Image.FromFile(sources[i]);
-                }
-                catch (Exception ex)
-                {
-                    throw new Exception("Document image file cannot be read.", ex);
-                }
-
-                Guid objGuid = pages.FrameDimensionsList[0];
-                FrameDimension frameDimension = new FrameDimension(objGuid);
-
-                for (int j = 0; j < pages.GetFrameCount(frameDimension); j++)
-                {                    
-                    //Save the various pages as separate frames
-                    pages.SelectActiveFrame(frameDimension, j);
-
-                    //set the encode parameter
-                    parms.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, Convert.ToInt32(EncoderValue.CompressionLZW));
-
-                    //First Frame, Save parameters
-                    if (first)
+                    if (!System.IO.File.Exists(sources[i]))
                     {
-                        firstPage = (Image)pages.Clone();
-
-                        parms.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, Convert.ToInt32(EncoderValue.MultiFrame));                        
-
-                        //Save the first page
-                        firstPage.Save(Filename, info, parms);
-
-                        first = false;
-
+                        throw new Exception("Document image file does not exist.");
                     }
-                    else
+
+                    try
                     {
-                        parms.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, Convert.ToInt32(EncoderValue.FrameDimensionPage));                                                                                                                      
-
-                        //if it is not the starting page, add it
-                        firstPage.SaveAdd(pages, parms); //save the page to the existing image
+                        pages = Image.FromFile(sources[i]);
                     }
-                }
+                    catch (Exception ex)
+                    {
+                        throw new Exception("Document image file cannot be read.", ex);
+                    }
 
-                //close the image: SaveAdd locks the image otherwise
-                pages.Dispose();
+                    Guid objGuid = pages.FrameDimensionsList[0];
+                    FrameDimension frameDimension = new FrameDimension(objGuid);
+
+                    for (int j = 0; j < pages.GetFrameCount(frameDimension); j++)
+                    {                    
+                        //Save the various pages as separate frames
+                        pages.SelectActiveFrame(frameDimension, j);
+
+                        //set the encode parameter
+                        parms.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, Convert.ToInt32(EncoderValue.CompressionLZW));
+
+                        //First Frame, Save parameters
+                        if (first)
+                        {
+                            firstPage = (Image)pages.Clone();
+
+                            parms.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, Convert.ToInt32(EncoderValue.MultiFrame));                        
+
+                            //Save the first page
+                            firstPage.Save(Filename, info, parms);
+
+                            first = false;
+
+                        }
+                        else
+                        {
+                            parms.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, Convert.ToInt32(EncoderValue.FrameDimensionPage));                                                                                                                      
+
+                            //if it is not the starting page, add it
+                            firstPage.SaveAdd(pages, parms); //save the page to the existing image
+                        }
+                    }
+
+                    //close the image: SaveAdd locks the image otherwise
+                    pages.Dispose();
+                }
+            }
+            catch
+            {
+                //close the images: their files stay locked otherwise
+                if (pages != null) pages.Dispose();
+                if (firstPage != null) firstPage.Dispose();
+                throw;
             }
 
             parms.Dispose();

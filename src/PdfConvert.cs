@@ -14,8 +14,11 @@ namespace EldaTec
             XGraphics xgraphics = XGraphics.FromPdfPage(document.Pages[0]);
             XImage ximage = XImage.FromFile(source);
             xgraphics.DrawImage(ximage, 0, 0);
+            ximage.Dispose();
+            xgraphics.Dispose();
             document.Save(destinaton);
             document.Close();
+            document.Dispose();
         }
 
 

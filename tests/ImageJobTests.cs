@@ -39,6 +39,19 @@ namespace EldaTec.Tests
 			using (var doc = PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import)) Assert.Equal(1, doc.PageCount);
 		}
 
+		// the BOL of 5003 is two image files: under Mono the first request fails at the second file
+		// (libgdiplus has no SaveAdd), and must leave nothing behind that a later request serves
+		[Fact]
+		public void ADocumentOfTwoFilesAnswersTheSameEachTime()
+		{
+			Db.Scalar("delete from IMGFind where ippathkey > 2");
+			Db.Scalar("delete from IMGPath where ippathkey > 2");
+			Db.Scalar("insert into IMGPath values (3, ?), (4, ?)", PdfConvertTests.MakeTiff("p1.tif"), PdfConvertTests.MakeTiff("p2.tif"));
+			Db.Scalar("insert into IMGFind values (3, '5003', '1', 1), (4, '5003', '1', 1)");
+			string first = new ImgPro("alice-ws", "ws-pw", "BOL", "5003", "tif").GetImgUrl();
+			Assert.Equal(first, new ImgPro("alice-ws", "ws-pw", "BOL", "5003", "tif").GetImgUrl());
+		}
+
 		[Theory]
 		[InlineData("alice-ws", "ws-pw", "INV", "5001", "tif", Comm.MSG_INCORRECT_DOC_TYPE)]
 		[InlineData("alice-ws", "ws-pw", "BOL", "5001", "png", Comm.MSG_INCORRECT_IMG_TYPE)]
