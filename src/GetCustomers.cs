@@ -54,14 +54,14 @@ namespace EldaTec
 				string connString = ConfigData.strConnDdb;
 				string spName = "spcl_getUserCustCodes null,null,null,'" + Utilities.SqlEscape(mName) + "'";
 				string TableName = "Customers";
-				MinovioExport.Export temp = new MinovioExport.Export();
+				MinovioExport.Export export = new MinovioExport.Export();
 
-				System.Data.DataTable userObjData = null;
-				result = temp.GetDataTable(connString, spName, TableName, ref userObjData);
-				if (result == "OK" && userObjData != null)
+				System.Data.DataTable customerData = null;
+				result = export.GetDataTable(connString, spName, TableName, ref customerData);
+				if (result == "OK" && customerData != null)
 				{
 					string strOutput = null;
-					result = temp.ExportTo(userObjData, iType, ref strOutput);
+					result = export.ExportTo(customerData, iType, ref strOutput);
 					if (result == "OK" && strOutput != null) result = Comm.GetOkResult(strOutput);
 					else if (result != "OK") result = Comm.GetErrResult(result);
 					else result = Comm.GetErrResult("No Data.");

@@ -10,14 +10,14 @@ namespace EldaTec
     class ImgFile
     {
         private string mProNumber;
-        private string mDocTYpe;
+        private string mDocType;
         private List<string> mPathAndNames;
         private string mDestPathAndName;
 
         public ImgFile(string proNumber, string docType, List<string> pathAndNames)
         {
             mProNumber = proNumber;
-            mDocTYpe = docType;
+            mDocType = docType;
             mPathAndNames = pathAndNames;
         }
         public string Copy()
@@ -87,7 +87,7 @@ namespace EldaTec
             sb.Append(ConfigData.strImgPath);
             sb.Append(mProNumber);
             sb.Append("-");
-            sb.Append(mDocTYpe);
+            sb.Append(mDocType);
             sb.Append("-");
             sb.Append(DateTime.Now.ToString("yyyyMMdd"));
             sb.Append(".tif");

@@ -7,7 +7,7 @@ namespace EldaTec
     public class PdfConvert
     {
 
-        public void TiffToPdf(string source, string destinaton)
+        public void TiffToPdf(string source, string destination)
         {
             PdfDocument document = new PdfDocument();
             document.Pages.Add(new PdfPage());
@@ -16,13 +16,13 @@ namespace EldaTec
             xgraphics.DrawImage(ximage, 0, 0);
             ximage.Dispose();
             xgraphics.Dispose();
-            document.Save(destinaton);
+            document.Save(destination);
             document.Close();
             document.Dispose();
         }
 
 
-        public void TiffsToPdf(List<string> sources, string destinaton)
+        public void TiffsToPdf(List<string> sources, string destination)
         {
             PdfDocument document = new PdfDocument();
             int i = 0;
@@ -37,7 +37,7 @@ namespace EldaTec
                 xgraphics.Dispose();
             }
 
-            document.Save(destinaton);
+            document.Save(destination);
             document.Close();
             document.Dispose();
         }

@@ -56,33 +56,33 @@ namespace EldaTec
                 System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.LoadXml(this.mData);
                 System.Xml.XmlElement rootElement = xmlDoc.DocumentElement;
-                System.Xml.XmlNodeList xmlNodeList3 = rootElement.GetElementsByTagName("inv")
+                System.Xml.XmlNodeList invNode = rootElement.GetElementsByTagName("inv")
                     [0].ChildNodes;
-                foreach (System.Xml.XmlNode node3 in xmlNodeList3)
+                foreach (System.Xml.XmlNode node in invNode)
                 {
-                    switch (node3.Name)
+                    switch (node.Name)
                     {
 
                         case SearchItem.SEARCHTYPE:
-                            this.mSearchType = node3.InnerText;
+                            this.mSearchType = node.InnerText;
                             break;
                         case SearchItem.CUSTOMERLIST:
-                            this.mCustomerList = node3.InnerText;
+                            this.mCustomerList = node.InnerText;
                             break;
 
                         case SearchItem.NUMBERLIST:
-                            this.mNumberList = node3.InnerText;
+                            this.mNumberList = node.InnerText;
                             break;
 
                         case SearchItem.BEGINDATE:
-                            this.mBeginDate = node3.InnerText;
+                            this.mBeginDate = node.InnerText;
                             break;
 
                         case SearchItem.ENDDATE:
-                            this.mEndDate = node3.InnerText;
+                            this.mEndDate = node.InnerText;
                             break;
                         case SearchItem.STATUSTYPE1:
-                            this.mStatusType1 = node3.InnerText;
+                            this.mStatusType1 = node.InnerText;
                             break;
                         default:
                             strRet = "Unknown Tag!";

@@ -206,13 +206,13 @@ namespace EldaTec
 				if (mSearchType == "Advanced") spName = GetAdvancedSql();
 				else spName = GetQuickSql();
 
-				MinovioExport.Export temp = new MinovioExport.Export();
-				System.Data.DataTable userObjData = null;
-				result = temp.GetDataTable(connString, spName, TableName, ref userObjData);
-				if (result == "OK" && userObjData != null)
+				MinovioExport.Export export = new MinovioExport.Export();
+				System.Data.DataTable invoiceData = null;
+				result = export.GetDataTable(connString, spName, TableName, ref invoiceData);
+				if (result == "OK" && invoiceData != null)
 				{
 					string strOutput = null;
-					result = temp.ExportTo(userObjData, iType, ref strOutput);
+					result = export.ExportTo(invoiceData, iType, ref strOutput);
 					if (result == "OK" && strOutput != null) result = Comm.GetOkResult(strOutput);
 					else if (result != "OK") result = Comm.GetErrResult(result);
 					else result = Comm.GetErrResult("No Data.");

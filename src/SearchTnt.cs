@@ -266,14 +266,14 @@ namespace EldaTec
 				if (mSearchType == "Advanced") spName = GetAdvancedSql();
 				else spName = GetQuickSql();
 
-				MinovioExport.Export temp = new MinovioExport.Export();
-				System.Data.DataTable userObjData = null;
+				MinovioExport.Export export = new MinovioExport.Export();
+				System.Data.DataTable tntData = null;
 
-				result = temp.GetDataTable(connString, spName, TableName, ref userObjData);
-				if (result == "OK" && userObjData != null)
+				result = export.GetDataTable(connString, spName, TableName, ref tntData);
+				if (result == "OK" && tntData != null)
 				{
 					string strOutput = null;
-					result = temp.ExportTo(userObjData, iType, ref strOutput);
+					result = export.ExportTo(tntData, iType, ref strOutput);
 					if (result == "OK" && strOutput != null) result = Comm.GetOkResult(strOutput);
 					else if (result != "OK") result = Comm.GetErrResult(result);
 					else result = Comm.GetErrResult("No Data.");

@@ -89,9 +89,9 @@ namespace EldaTec
 				string connString = ConfigData.strConnDdb;
 				string strSql = "SELECT company_id FROM userobject where u_logon_name = '" + SqlEscape(mName) + "'";
 				string TableName = "userobject";
-				MinovioExport.Export temp = new MinovioExport.Export();
+				MinovioExport.Export export = new MinovioExport.Export();
 				DataTable eManData = null;
-				result = temp.GetDataTable(connString, strSql, TableName, ref eManData);
+				result = export.GetDataTable(connString, strSql, TableName, ref eManData);
 				if (result == "OK" && eManData != null)
 				{
 					if (eManData.Rows == null || eManData.Rows.Count == 0) result = "Cannot find company id.";
