@@ -13,8 +13,7 @@ namespace EldaTec
 			strSql.Append("' and  accountPWD='");
 			strSql.Append(Utilities.SqlEscape(mPassword));
 			strSql.Append("'");
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public string GetProfileIdSql(string mLogonName, int mServiceId)
@@ -25,8 +24,7 @@ namespace EldaTec
 			strSql.Append("' and service.service_id ='");
 			strSql.Append(mServiceId);
 			strSql.Append("' and service.profile_id = object.profile_id");
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public string GetSearchTNTSql(string mLogonName, string mProBillNumber)
@@ -44,8 +42,7 @@ namespace EldaTec
 
 			strSql.Append("NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, ");
 			strSql.Append(1);
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public string GetIPPathSql(string mProBillNumber, int mDocTypeId)
@@ -57,8 +54,7 @@ namespace EldaTec
 			strSql.Append("' and B.CabId = '1 ' and B.DTId= '");
 			strSql.Append(mDocTypeId);
 			strSql.Append("'");
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 	}
 }

@@ -52,16 +52,14 @@ namespace EldaTec
 					else if (result != "OK") result = Comm.GetErrResult(result);
 					else
 					{
-						result = "No Data.";
-						result = Comm.GetErrResult(result);
+						result = Comm.GetErrResult("No Data.");
 					}
 				}
 				else result = Comm.GetErrResult(result == "OK" ? "No Data." : result);
 			}
 			catch (Exception e)
 			{
-				result = e.Message;
-				result = Comm.GetErrResult(result);
+				result = Comm.GetErrResult(e.Message);
 			}
 
 			return result;

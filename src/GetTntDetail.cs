@@ -63,8 +63,7 @@ namespace EldaTec
                         strRet = Comm.GetErrResult(strRet);
                     else
                     {
-                        strRet = "No Data.";
-                        strRet = Comm.GetErrResult(strRet);
+                        strRet = Comm.GetErrResult("No Data.");
                     }
                 }
                 else
@@ -72,8 +71,7 @@ namespace EldaTec
             }
             catch (Exception e)
             {
-                strRet = e.Message;
-                strRet = Comm.GetErrResult(strRet);
+                strRet = Comm.GetErrResult(e.Message);
             }
 
             return strRet;

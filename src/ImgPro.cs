@@ -58,7 +58,7 @@ namespace EldaTec
                 strRet = GetErrorString(strRet);
             }
 
-            string strRetx = Utilities.GetCompanyId(mLogonName, out mCompanyId);
+            Utilities.GetCompanyId(mLogonName, out mCompanyId);
             Utilities.WriteLogsInDb(mLogonName, "WS Document Retr", mCompanyId);
 
             return strRet;
@@ -76,7 +76,7 @@ namespace EldaTec
                 strRet = GetErrorString(strRet);
             }
 
-            string strRetx = Utilities.GetCompanyId(mLogonName, out mCompanyId);
+            Utilities.GetCompanyId(mLogonName, out mCompanyId);
             Utilities.WriteLogsInDb(mLogonName, "WS Document Retr", mCompanyId);
 
             return strRet;
@@ -234,7 +234,7 @@ namespace EldaTec
             string strRet = "OK";
             string sql = dbSql.GetUserObjectIdSql(mAccountName, mPassword);
             cmd = new OdbcCommand(sql, connection);
-            int i = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
 
             OdbcDataReader reader = cmd.ExecuteReader();
             if (!reader.HasRows)
@@ -260,7 +260,7 @@ namespace EldaTec
             string strRet = "OK";
             string sql = dbSql.GetProfileIdSql(mLogonName, TypeCheck.mServiceId);
             cmd = new OdbcCommand(sql, connection);
-            int i = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
 
             OdbcDataReader reader = cmd.ExecuteReader();
             if (!reader.HasRows)
@@ -279,7 +279,7 @@ namespace EldaTec
             string strRet = "OK";
             string sql = dbSql.GetSearchTNTSql(mLogonName, mProBillNumber);
             cmd = new OdbcCommand(sql, connection);
-            int i = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
 
             OdbcDataReader reader = cmd.ExecuteReader();
             if (!reader.HasRows)
@@ -327,7 +327,7 @@ namespace EldaTec
             string strRet = "OK";
             string sql = dbSql.GetIPPathSql(mProBillNumber, TypeCheck.mDocTypeId);
             cmd = new OdbcCommand(sql, connection);
-            int i = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
 
             OdbcDataReader reader = cmd.ExecuteReader();
             if (!reader.HasRows)

@@ -155,9 +155,7 @@ namespace EldaTec
                 sb.Append("''");
             }
             sb.Append("', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL");
-            string strTxt;
-            strTxt = sb.ToString();
-            return strTxt;
+            return sb.ToString();
         }
 
         public override string GetAdvancedSql()
@@ -197,8 +195,7 @@ namespace EldaTec
             sb.Append(TypeCheck.SqlText(this.mStatusType1));
 
             sb.Append("', NULL, NULL, NULL, NULL");
-            string strTxt = sb.ToString();
-            return strTxt;
+            return sb.ToString();
         }
 
         public override string GetResult()

@@ -144,8 +144,7 @@ namespace EldaTec
 			}
 			strSql.Append("', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 3");
 
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public override string GetAdvancedSql()
@@ -189,8 +188,7 @@ namespace EldaTec
 			strSql.Append("', ");
 			strSql.Append("NULL, NULL, NULL, NULL, 3");
 
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public override string GetResult()

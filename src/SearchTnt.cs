@@ -179,8 +179,7 @@ namespace EldaTec
 			strSql.Append("', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, ");
 			strSql.Append("NULL, NULL, 1");
 
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public override string GetAdvancedSql()
@@ -249,8 +248,7 @@ namespace EldaTec
 			strSql.Append("', ");
 			strSql.Append("NULL, NULL, NULL, NULL, 3");
 
-			string str = strSql.ToString();
-			return str;
+			return strSql.ToString();
 		}
 
 		public override string GetResult()

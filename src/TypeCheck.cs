@@ -75,7 +75,7 @@ namespace EldaTec
                 connection.Open();
                 string strTxt = TypeCheck.GetSql(mName, mPswd);
                 cmd = new OdbcCommand(strTxt, connection);
-                int i = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 OdbcDataReader drOutcome = cmd.ExecuteReader();
                 if (!drOutcome.HasRows)
                 {
@@ -85,9 +85,7 @@ namespace EldaTec
                 {
                     while (drOutcome.Read())
                     {
-                        string strg_user_id = drOutcome["g_user_id"].ToString();
                         mCompanyId = drOutcome["company_id"].ToString();
-                        string strprofile_id = drOutcome["profile_id"].ToString();
                     }
                 }
 
@@ -115,8 +113,7 @@ namespace EldaTec
             sb.Append("' AND u_user_security_password='");
             sb.Append(SqlText(mPswd));
             sb.Append("'");
-            string strTxt = sb.ToString();
-            return strTxt;
+            return sb.ToString();
         }
 
         // escapes a value for use inside a quoted SQL string literal
