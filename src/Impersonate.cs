@@ -111,10 +111,8 @@ namespace EldaTec
 				strErrMsg = strErrMsg + "Before impersonation: " + WindowsIdentity.GetCurrent().Name + "\r\n";
 
 				// Call DuplicateToken to create a new token.
-				bool retVal = DuplicateToken(tokenHandle, 2, ref dupeTokenHandle);
+				bool retVal = DuplicateToken(tokenHandle, (int)SECURITY_IMPERSONATION_LEVEL.SecurityImpersonation, ref dupeTokenHandle);
 
-				// DuplicateToken is called with level 2, which is SecurityImpersonation in the
-				// enumeration above.
 				if(retVal == false)
 				{
 					ret = Marshal.GetLastWin32Error();

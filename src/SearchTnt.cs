@@ -177,7 +177,7 @@ namespace EldaTec
 				strSql.Append("''");
 			}
 			strSql.Append("', NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, ");
-			strSql.Append("NULL, NULL, 1");
+			strSql.Append("NULL, NULL, " + Q_ROW_COUNT);
 
 			return strSql.ToString();
 		}
@@ -246,7 +246,7 @@ namespace EldaTec
 			strSql.Append(", '");
 			strSql.Append(mStatusType1);
 			strSql.Append("', ");
-			strSql.Append("NULL, NULL, NULL, NULL, 3");
+			strSql.Append("NULL, NULL, NULL, NULL, " + A_ROW_COUNT);
 
 			return strSql.ToString();
 		}
